@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class LightBeam : MonoBehaviour {
+
+	public Transform target;
+	public Transform lightBeam;
+		
+	// Use this for initialization
+	void Start ()
+	{
+		NotificationServer.register("statechange Searchlight", toggleState);
+		NotificationServer.register("switch off", switchOff);
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		Vector3 lookPos = target.position;
+		lookPos.y = lightBeam.position.y;
+		// The beam aims straight at the target; the flattened lookPos is not used.
+		lightBeam.LookAt(target);
+	}
+
+	private void toggleState()
+	{
+		// The animator flag follows whether the searchlight is chasing.
+		GetComponent<Animator>().SetBool("isSeen", Searchlight.state == Searchlight.SearchState.Chasing);
+	}
+
+	private void switchOff()
+	{
+		lightBeam.gameObject.SetActive(false);
+		target.gameObject.SetActive(false);
+	}
+}

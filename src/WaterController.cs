@@ -38,7 +38,7 @@ public class WaterController : MonoBehaviour
 	public void CreateWave(Vector3 position, float radius, float power)
 	{
 		waves.Add((position, radius, Time.time + waveTime));
-		foreach (var waterObject in inWater.ToArray()) {
+		foreach (var waterObject in inWater) {
 			var floating = waterObject as BuoyantObject;
 			if (floating && horizontalDistance(floating.transform.position, position) < radius) {
 				floating.StartCoroutine(floating.pushObject(position, power, waveTime));

@@ -18,7 +18,7 @@ namespace UnityEngine
 		public float this[int index] => index == 0 ? x : index == 1 ? y : z;
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => Mathf.Sqrt(sqrMagnitude);
-		public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+		public Vector3 normalized { get { float length = magnitude; return length > 1e-5f ? this / length : zero; } }
 
 		public void Normalize() => this = normalized;
 

@@ -76,16 +76,18 @@ namespace UnityEngine
 
 		internal static void step()
 		{
-			foreach (var gameObject in Engine.objects.ToArray()) {
+			foreach (var gameObject in Engine.objects) {
 				var body = gameObject.GetComponent<Rigidbody>();
 				if (body && gameObject.activeInHierarchy) body.integrate();
 			}
 			var all = boxes();
+			// Each box's corners once a step, not once for each pair.
+			List<Vector3> min = all.ConvertAll(box => box.min), max = all.ConvertAll(box => box.max);
 			var touching = new HashSet<(BoxCollider, BoxCollider)>();
 			for (int i = 0; i < all.Count; i++) {
 				for (int j = i + 1; j < all.Count; j++) {
 					BoxCollider a = all[i], b = all[j];
-					if (a.gameObject != b.gameObject && a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z) touching.Add((a, b));
+					if (a.gameObject != b.gameObject && min[i].x <= max[j].x && min[j].x <= max[i].x && min[i].y <= max[j].y && min[j].y <= max[i].y && min[i].z <= max[j].z && min[j].z <= max[i].z) touching.Add((a, b));
 				}
 			}
 			foreach (var (a, b) in touching) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Mixes three channel groups driven entirely by notification strings; every source starts silent,
@@ -31,6 +32,16 @@ public class AudioController : MonoBehaviour
         NotificationServer.register("fade bgm", fadeBgm);
         NotificationServer.register("fade amb", fadeAmb);
         NotificationServer.register("statechange Searchlight", searchlightStateChanged);
+    }
+
+    private void OnDestroy()
+    {
+        NotificationServer.unregister("play bgm", playBgm);
+        NotificationServer.unregister("play amb", playAmb);
+        NotificationServer.unregister("play sfx", playSfx);
+        NotificationServer.unregister("fade bgm", fadeBgm);
+        NotificationServer.unregister("fade amb", fadeAmb);
+        NotificationServer.unregister("statechange Searchlight", searchlightStateChanged);
     }
     // Use this for initialization
     void Start ()
@@ -83,7 +94,7 @@ public class AudioController : MonoBehaviour
 		if (pieces.Length > 1) {
 			// On a parse failure TryParse writes 0, so a malformed volume fades the clip in
 			// silently.
-			float.TryParse(pieces[1], out volTarget);
+			float.TryParse(pieces[1], NumberStyles.Float, CultureInfo.InvariantCulture, out volTarget);
 		}
 		
 		AudioClip pickedClip = null;
@@ -130,7 +141,7 @@ public class AudioController : MonoBehaviour
 		audioName = pieces[0];
 		float volTarget = 1;
 		if (pieces.Length > 1) {
-			float.TryParse(pieces[1], out volTarget);
+			float.TryParse(pieces[1], NumberStyles.Float, CultureInfo.InvariantCulture, out volTarget);
 		}
 		
 		AudioClip pickedClip = null;
@@ -185,7 +196,7 @@ public class AudioController : MonoBehaviour
 		audioName = pieces[0];
 		float volTarget = 1;
 		if (pieces.Length > 1) {
-			float.TryParse(pieces[1], out volTarget);
+			float.TryParse(pieces[1], NumberStyles.Float, CultureInfo.InvariantCulture, out volTarget);
 		}
 		
 		AudioClip pickedClip = null;

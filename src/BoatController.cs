@@ -22,8 +22,7 @@ public class BoatController : BuoyantObject
     // Update is called once per frame
     void Update()
     {
-        // Faces the direction of horizontal travel; at zero velocity LookRotation receives a zero
-        // vector.
+        // Faces the direction of horizontal travel; at rest it keeps its heading.
         lookAtDir(Vector3.ProjectOnPlane(rb.velocity, Vector3.up));
     }
 
@@ -34,6 +33,7 @@ public class BoatController : BuoyantObject
 
     void lookAtDir(Vector3 inputDir)
     {
+        if (inputDir == Vector3.zero) return;
         Quaternion newRot = Quaternion.LookRotation(inputDir, Vector3.up);
 
         // Clamped to 1 so a long frame never overshoots the target rotation.

@@ -35,6 +35,11 @@ public class Catapult : MonoBehaviour
 		NotificationServer.register("statechange Searchlight", searchlightStateChanged);
 	}
 
+	void OnDestroy()
+	{
+		NotificationServer.unregister("statechange Searchlight", searchlightStateChanged);
+	}
+
 	void Update()
 	{
 		// Spins the projectile continuously, even while it is hidden between launches.
@@ -53,10 +58,8 @@ public class Catapult : MonoBehaviour
 	
 	public void launchBoulder()
 	{
-		// Guards against a second chain starting; a stale flag is cleared here so a later call can
-		// launch again.
+		// Guards against a second chain starting; the chain in flight keeps its flag until it lands.
 		if (Searchlight.state != Searchlight.SearchState.Chasing || isLaunching) {
-			isLaunching = false;
 			return;
 		}
 		

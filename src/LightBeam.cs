@@ -11,6 +11,12 @@ public class LightBeam : MonoBehaviour {
 		NotificationServer.register("statechange Searchlight", toggleState);
 		NotificationServer.register("switch off", switchOff);
 	}
+
+	void OnDestroy()
+	{
+		NotificationServer.unregister("statechange Searchlight", toggleState);
+		NotificationServer.unregister("switch off", switchOff);
+	}
 	
 	// Update is called once per frame
 	void Update ()

@@ -48,6 +48,11 @@ public class Lighthouse : MonoBehaviour
 		NotificationServer.register("statechange Searchlight", searchlightStateChanged);
 	}
 
+	void OnDestroy()
+	{
+		NotificationServer.unregister("statechange Searchlight", searchlightStateChanged);
+	}
+
 	public void moveToNextPoint()
 	{
 

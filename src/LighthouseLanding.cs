@@ -9,6 +9,11 @@ public class LighthouseLanding : MonoBehaviour
 	{
 		NotificationServer.register("statechange Searchlight", searchlightStateChanged);
 	}
+
+	void OnDestroy()
+	{
+		NotificationServer.unregister("statechange Searchlight", searchlightStateChanged);
+	}
 	
 	void OnTriggerEnter(Collider other)
 	{

@@ -15,6 +15,11 @@ public class Searchlight : MonoBehaviour
 		NotificationServer.register("statechange Searchlight safe", searchAgain);
 	}
 
+	void OnDestroy()
+	{
+		NotificationServer.unregister("statechange Searchlight safe", searchAgain);
+	}
+
 	void OnTriggerEnter(Collider other)
 	{
 		if (other.tag == "Player" && state == SearchState.Searching) {

@@ -25,6 +25,15 @@ public class GameTests
 		GameScene.build();
 	}
 
+	// Runs the scene a frame and loads it again, as Unity does: the bus keeps what the old scene
+	// left on it.
+	static void reload()
+	{
+		Engine.Step();
+		Engine.Reset();
+		GameScene.build();
+	}
+
 	static void run(float seconds)
 	{
 		for (float end = Time.time + seconds - 0.001f; Time.time < end;) Engine.Step();
@@ -157,6 +166,10 @@ public class GameTests
 	[Fact]
 	public void boatBrakesTurnsAndTakesDamageOnlyFromHeadOnRockHits()
 	{
+		GameScene.boat.transform.rotation = Quaternion.Euler(new Vector3(0, -90, 0));
+		run(0.5f);
+		Assert.True(GameScene.boat.transform.forward.x < -0.999f);
+		GameScene.boat.transform.rotation = Quaternion.identity;
 		boatBody.velocity = new Vector3(10, 5, 0);
 		Engine.Step();
 		Assert.Equal((9.5f, 5 - 9.81f * 0.02f), (boatBody.velocity.x, boatBody.velocity.y));
@@ -225,6 +238,7 @@ public class GameTests
 	[Fact]
 	public void patrolStopsForTheChaseAndResumesAfterTheReturn()
 	{
+		reload();
 		listen("statechange Searchlight safe");
 		GameScene.boat.transform.position = new Vector3(500, 5, 500);
 		run(7.5f);
@@ -259,6 +273,7 @@ public class GameTests
 	[Fact]
 	public void lightBeamAimsAtTheSpotShowsTheChaseAndSwitchesOff()
 	{
+		reload();
 		var light = GameScene.lighthouse.GetComponent<LightBeam>();
 		run(5);
 		Assert.True(Vector3.Dot(light.lightBeam.forward, (spot.position - light.lightBeam.position).normalized) > 0.999f);

@@ -17,15 +17,14 @@ public class CustomSmoothFollow : MonoBehaviour
 
 	public string layerToMask = "CameraObstruct";
 
-	private int layerMask;
+	private int obstructLayer;
 
 	[Range(0, 360)]
 	public float offsetAngle=90;
 
 	void Start()
 	{
-		// Stores a layer index, not a bitmask; it is compared with the hit object's layer below.
-		layerMask = LayerMask.NameToLayer(layerToMask);
+		obstructLayer = LayerMask.NameToLayer(layerToMask);
 	}
 
 	void LateUpdate()
@@ -48,7 +47,7 @@ public class CustomSmoothFollow : MonoBehaviour
 		RaycastHit hit;
 		// The ray runs twice the camera-to-target distance; if the first thing it hits is on the
 		// obstruct layer, the alternate height and distance are used.
-		if (Physics.Raycast(wantedPosition, target.position - wantedPosition, out hit, (target.position - wantedPosition).magnitude * 2) && hit.collider.gameObject.layer == layerMask) {
+		if (Physics.Raycast(wantedPosition, target.position - wantedPosition, out hit, (target.position - wantedPosition).magnitude * 2) && hit.collider.gameObject.layer == obstructLayer) {
 			onAlt = true;
 		}
 
@@ -70,7 +69,6 @@ public class CustomSmoothFollow : MonoBehaviour
 		currentZ = Mathf.Lerp(currentZ, wantedPosition.z, damping.z * Time.deltaTime);
 		currentX = Mathf.Lerp(currentX, wantedPosition.x, damping.x * Time.deltaTime);
 
-		transform.position = target.position;
 		transform.position = new Vector3(currentX,currentY,currentZ) ;
 
 		var lookAtObj = target.position;

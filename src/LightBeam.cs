@@ -21,9 +21,6 @@ public class LightBeam : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		Vector3 lookPos = target.position;
-		lookPos.y = lightBeam.position.y;
-		// The beam aims straight at the target; the flattened lookPos is not used.
 		lightBeam.LookAt(target);
 	}
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -57,13 +56,13 @@ public class BoatController : BuoyantObject
     void doBreak()
     {
         if (!applyBreak) return;
-        Vector3 curHorizontalVelocity = rb.velocity;
-        Vector3 newHorziontalVelocity = Vector3.ProjectOnPlane(curHorizontalVelocity, Vector3.up);
+        Vector3 curVelocity = rb.velocity;
+        Vector3 newHorizontalVelocity = Vector3.ProjectOnPlane(curVelocity, Vector3.up);
         // Keeping 0.95 each physics step leaves about 36% of horizontal speed after 20 steps.
-        newHorziontalVelocity *= stopRatio;
+        newHorizontalVelocity *= stopRatio;
         // Vertical velocity is untouched so buoyancy keeps working.
-        newHorziontalVelocity.y = curHorizontalVelocity.y;
-        rb.velocity = newHorziontalVelocity;
+        newHorizontalVelocity.y = curVelocity.y;
+        rb.velocity = newHorizontalVelocity;
     }
 
     public override IEnumerator pushObject(Vector3 point, float power, float totalTime)

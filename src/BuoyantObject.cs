@@ -27,9 +27,9 @@ public class BuoyantObject : WaterObject
  
         // Depth is measured from the buoyancy point, scaled by the overall size of the object, to
         // the wave surface.
-        float waterLevel = Vector3.Distance(transform.position + BouancyPoint * transform.lossyScale.magnitude, bouancyPosition);
+        float depth = Vector3.Distance(transform.position + BouancyPoint * transform.lossyScale.magnitude, bouancyPosition);
         // Lift grows faster than depth: twice as deep gives about 2.8 times the force.
-        Vector3 waterBouancy = Vector3.up * BouancyValue * Mathf.Pow(waterLevel, 1.5f);
+        Vector3 waterBouancy = Vector3.up * BouancyValue * Mathf.Pow(depth, 1.5f);
         // No lift once the buoyancy point is above the surface.
         if (bouancyPosition.y < gameObject.transform.position.y + BouancyPoint.y * transform.lossyScale.y)
         {

@@ -81,7 +81,7 @@ public class AudioController : MonoBehaviour
 
 	public void playAmb(object audioNameObj)
 	{
-		// Argument format is "name:volume", e.g. "shiptspotted:0.5" gives clip name and 0.5;
+		// Argument format is "name:volume", e.g. "shipSpotted:0.5" gives clip name and 0.5;
 		// without a colon the volume stays 1.
 		string audioName = audioNameObj as string;
 		if (audioName == null || audioName == string.Empty) {
@@ -183,9 +183,9 @@ public class AudioController : MonoBehaviour
 		
 		// A "/" lists several tracks, e.g. "a:0.5/b:1"; each part is played in turn. A later part
 		// fades out sources an earlier part just started unless they hold the same clip.
-		string[] multicasting = audioName.Split('/');
-		if (multicasting.Length > 1) {
-			foreach(var name in multicasting) {
+		string[] tracks = audioName.Split('/');
+		if (tracks.Length > 1) {
+			foreach(var name in tracks) {
 				playBgm(name.Trim());
 			}
 			return;

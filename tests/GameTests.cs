@@ -172,7 +172,7 @@ public class GameTests
 		GameScene.boat.transform.rotation = Quaternion.identity;
 		boatBody.velocity = new Vector3(10, 5, 0);
 		Engine.Step();
-		Assert.Equal((9.5f, 5 - 9.81f * 0.02f), (boatBody.velocity.x, boatBody.velocity.y));
+		Assert.Equal((9.5f, 5 + Physics.gravity.y * Time.deltaTime), (boatBody.velocity.x, boatBody.velocity.y));
 		run(1);
 		Assert.True(GameScene.boat.transform.forward.x > 0.3f);
 		var player = GameScene.boat.GetComponent<PlayerController>();
